@@ -141,9 +141,10 @@ namespace CReportsWebQuik
 
         private void GetErrMessOfInvalid()
         {
-            // Closes the form first, then shows the message.
-            Close();
+            // Shows the message first, then closes the form: a message shown after the main form
+            // closed would not be seen.
             MessageBox.Show(GetString("ERROR_INVALID_XML"));
+            Close();
         }
 
         #endregion

@@ -22,6 +22,12 @@ namespace CrystalDecisions.Windows.Forms
             Controls.Add(new ToolStrip());
         }
 
+        // Load is raised once the form's message loop runs, so that its handler may close the form.
+        protected override void OnLoad(System.EventArgs e)
+        {
+            BeginInvoke(new MethodInvoker(() => base.OnLoad(e)));
+        }
+
         public int ActiveViewIndex { get; set; }
 
         public object ReportSource { get; set; }
