@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using CReportsWebQuik;
+using Xunit;
 
 namespace CReportsWebQuik.Tests
 {
@@ -51,10 +51,12 @@ namespace CReportsWebQuik.Tests
                 Culture = Thread.CurrentThread.CurrentCulture.Name;
             });
             program.SetApartmentState(ApartmentState.STA);
+            program.IsBackground = true;
             program.Start();
-            program.Join();
+            bool ended = program.Join(TimeSpan.FromSeconds(90));
             running = false;
             user.Join();
+            Assert.True(ended, "the program did not end");
             if (failure != null)
                 System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
             return this;
