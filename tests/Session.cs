@@ -73,6 +73,7 @@ namespace CReportsWebQuik.Tests
                 main.Close();
                 return;
             }
+            // Mono's message box keeps its text in msgbox_text; a save dialog has none
             Button[] buttons = Controls(form).OfType<Button>().ToArray();
             System.Reflection.FieldInfo text = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
             if (text != null)
