@@ -409,12 +409,14 @@ namespace CReportsWebQuik
                         sfd.Title = GetString("SAVE_IN_XML");
                         // SaveFileDialog needs an STA thread, so the dialog runs on a new thread.
                         // Join blocks until it closes, so Close below runs only after any copy.
+                        // The dialog asks before an existing file is replaced; the input itself is not
+                        // copied onto itself.
                         Thread t = new Thread(() =>
                         {
                             if (sfd.ShowDialog() == DialogResult.OK && sfd.FileName != "")
-                                if (!System.IO.File.Exists(sfd.FileName))
+                                if (System.IO.Path.GetFullPath(sfd.FileName) != System.IO.Path.GetFullPath(XMLPath))
                                 {
-                                    System.IO.File.Copy(XMLPath, sfd.FileName);
+                                    System.IO.File.Copy(XMLPath, sfd.FileName, true);
                                     GC.Collect();
                                 }
                         });
@@ -460,6 +462,8 @@ namespace CReportsWebQuik
             }
             catch (Exception)
             {
+                if (reader != null)
+                    reader.Close();
                 GC.Collect();
                 return false;
             }
@@ -500,17 +504,22 @@ namespace CReportsWebQuik
 
             string strRet = null;
 
-            // If the node is absent, ReadToFollowing returns false and leaves the reader at end of
-            // file, so the attribute read below is null.
-            reader.ReadToFollowing(node);
+            try
+            {
+                // If the node is absent, ReadToFollowing returns false and leaves the reader at end of
+                // file, so the attribute read below is null.
+                reader.ReadToFollowing(node);
 
-            // Reorders a "YYYY-MM-DD..." attribute into "DD.MM.YYYY": characters 8-9 become the
-            // day, 5-6 the month and 0-3 the year. A missing attribute gives null and throws; a
-            // value shorter than 10 characters throws ArgumentOutOfRangeException.
-            strRet = reader.GetAttribute(atribute).Substring(8, 2) + "." + reader.GetAttribute(atribute).Substring(5, 2)
-                + "." + reader.GetAttribute(atribute).Substring(0, 4);
-
-            reader.Close();
+                // Reorders a "YYYY-MM-DD..." attribute into "DD.MM.YYYY": characters 8-9 become the
+                // day, 5-6 the month and 0-3 the year. A missing attribute gives null and throws; a
+                // value shorter than 10 characters throws ArgumentOutOfRangeException.
+                strRet = reader.GetAttribute(atribute).Substring(8, 2) + "." + reader.GetAttribute(atribute).Substring(5, 2)
+                    + "." + reader.GetAttribute(atribute).Substring(0, 4);
+            }
+            finally
+            {
+                reader.Close();
+            }
 
             GC.Collect();
 

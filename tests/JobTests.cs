@@ -135,11 +135,12 @@ namespace CReportsWebQuik.Tests
                 Assert.False(session.Shown);
                 Assert.Equal(File.ReadAllText(ActivityXml), File.ReadAllText(saved));
 
-                // a file that exists is left as it is
+                // a file that exists is replaced once the dialog's question is answered Yes
                 session = new Session();
                 session.SaveAs.Enqueue(existing);
                 session.Start(ActivityXml, ActivityXsd, "REPORT_TYPE_USER_ACTIVITY", "1033");
-                Assert.Equal("", File.ReadAllText(existing));
+                Assert.Equal(2, session.Messages.Count);
+                Assert.Equal(File.ReadAllText(ActivityXml), File.ReadAllText(existing));
             }
             finally
             {
