@@ -212,19 +212,14 @@ namespace CReportsWebQuik
             {
                 ToolStripDropDownButton button = new ToolStripDropDownButton(Resource1.floppy2.ToBitmap());
 
-                ToolStripButton subButtonWord = new System.Windows.Forms.ToolStripButton();
                 button.DropDownItems.Add(GetString("WORD"), Resource1.word.ToBitmap(), wordButton_Clicked);
 
-                ToolStripButton subButtonExcel = new System.Windows.Forms.ToolStripButton();
                 button.DropDownItems.Add(GetString("EXCEL"), Resource1.excel.ToBitmap(), excelButton_Clicked);
 
-                ToolStripButton subButtonPdf = new System.Windows.Forms.ToolStripButton();
                 button.DropDownItems.Add(GetString("PDF"), Resource1.pdf.ToBitmap(), pdfButton_Clicked);
 
-                ToolStripButton subButtonXml = new System.Windows.Forms.ToolStripButton();
                 button.DropDownItems.Add(GetString("XML"), Resource1.xml.ToBitmap(), xmlButton_Clicked);
 
-                ToolStripButton subButtonCrystal = new System.Windows.Forms.ToolStripButton();
                 button.DropDownItems.Add(GetString("CR"), Resource1.Crystal_Report, CRButton_Clicked);
 
                 // Index 0 puts the save menu before the viewer's own buttons.
