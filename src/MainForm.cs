@@ -432,7 +432,7 @@ namespace CReportsWebQuik
         private bool CheckValid(string xsdPath, string xmlPath)
         {
             XmlReaderSettings settings = new XmlReaderSettings();
-            settings.Schemas.Add(null, XSDPath);
+            settings.Schemas.Add(null, xsdPath);
             settings.ValidationType = ValidationType.Schema;
             settings.ValidationFlags |= System.Xml.Schema.XmlSchemaValidationFlags.ProcessInlineSchema;
             settings.ValidationFlags |= System.Xml.Schema.XmlSchemaValidationFlags.ReportValidationWarnings;
@@ -445,7 +445,7 @@ namespace CReportsWebQuik
 
             try
             {
-                reader = System.Xml.XmlReader.Create(XMLPath, settings);
+                reader = System.Xml.XmlReader.Create(xmlPath, settings);
                 // The loop body is empty on purpose. Validation only happens while the reader
                 // advances, so the whole file must be read before true can be returned.
                 do
